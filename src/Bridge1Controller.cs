@@ -19,7 +19,7 @@ public class Bridge1Controller : MonoBehaviour {
     case 1:
       // Closing runs at 2 degrees per second until -5, then at 10, so the span starts slowly and
       // snaps shut.
-      itsBasculePos += (itsBasculePos <= -5 ? 10 : 2) * Time.deltaTime;
+      itsBasculePos += (itsBasculePos <= -5 ? 2 : 10) * Time.deltaTime;
       if (itsBasculePos < 0) {
         myAngles = itsBasculeTransform.localEulerAngles;
         myAngles.z = itsBasculePos;

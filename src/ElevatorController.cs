@@ -49,8 +49,8 @@ public class ElevatorController : MonoBehaviour {
 			this.itsElevatorOut.Find("ElevatorOutRing").renderer.material;
 
 		// TriggerのOwner: msg to Trigger
-		this.itsTriggerIn.SetOwner(this, 0);
-		this.itsTriggerOut.SetOwner(this, 1);
+		this.itsTriggerIn.SetOwner(this, 1);
+		this.itsTriggerOut.SetOwner(this, 0);
 
 		// スイッチ: msg from switch
 		this.itsSwitch.SetHost(this.gameObject, "SwitchAction");

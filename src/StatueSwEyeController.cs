@@ -77,7 +77,7 @@ public class StatueSwEyeController : MonoBehaviour {
 			itsButtonPosition = 0;
 			float myPosition = 0;
 			Vector3 myPart = itsTransform.localPosition;
-			myPart.z = myPosition;
+			myPart.y = myPosition;
 			itsTransform.localPosition = myPart;
 			itsPhase = 0;
 		}
