@@ -29,10 +29,10 @@ public class TalismanController : MonoBehaviour {
 				theTransform.Rotate(new Vector3(0, Mathf.Clamp(theTargetAngle,-72,72) * Time.deltaTime, 0));
 				yield return null;
 			}
-			// Adding 540 and wrapping maps the yaw to 0..360 with 180 as rest; for example, 170
+			// Adding 360 and wrapping maps the yaw to 0..360 with 180 as rest; for example, 170
 			// gives an error of 10.
-			while(Mathf.Abs(Mathf.Repeat(theTransform.localEulerAngles.y + 540, 360) - 180) > 1) {
-				theTargetAngle = 180 - Mathf.Repeat(theTransform.localEulerAngles.y + 540, 360);
+			while(Mathf.Abs(Mathf.Repeat(theTransform.localEulerAngles.y + 360, 360) - 180) > 1) {
+				theTargetAngle = 180 - Mathf.Repeat(theTransform.localEulerAngles.y + 360, 360);
 				theTransform.Rotate(new Vector3 (0, Mathf.Clamp(theTargetAngle,-60,60) * Time.deltaTime,0));
 				yield return null;
 			}

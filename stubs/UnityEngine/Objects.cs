@@ -13,9 +13,10 @@ namespace UnityEngine {
     string itsName;
     internal bool itsDestroyed;
     public virtual string name { get { return itsName; } set { itsName = value; } }
-    /// <summary>A destroyed or null object is false.</summary>
+    /// <summary>A destroyed or null object is false, and so is a component of a destroyed game object.</summary>
     public static implicit operator bool(Object theObject) {
-      return (object)theObject != null && !theObject.itsDestroyed;
+      Component myComponent = theObject as Component;
+      return (object)theObject != null && !theObject.itsDestroyed && (myComponent == null || !myComponent.gameObject.itsDestroyed);
     }
     /// <summary>Copies a game object with its children and components into the scene.</summary>
     public static Object Instantiate(Object original) {
