@@ -2,38 +2,18 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Short ways to place objects and send field messages, as a scene would.</summary>
-static class At {
-  public static GameObject Put(GameObject theParent, string theName, float x = 0, float y = 0, float z = 0) {
-    return ExampleScene.Child(theParent, theName, new Vector3(x, y, z));
-  }
-  public static T Add<T>(GameObject theParent, string theName, float x = 0, float y = 0, float z = 0) where T : Component, new() {
-    GameObject myObject = Put(theParent, theName, x, y, z);
-    myObject.AddComponent<Collider>();
-    return myObject.AddComponent<T>();
-  }
-  /// <summary>Puts the player there on the floor, and lets the view follow.</summary>
-  public static void Walk(ExampleScene theScene, float x, float z) {
-    theScene.itsPlayer.transform.position = new Vector3(x, 0, z);
-    Engine.Frame();
-  }
-  public static void Tell(ExampleScene theScene, string theMessage) {
-    theScene.itsField.BroadcastMessage(theMessage, null, SendMessageOptions.DontRequireReceiver);
-  }
-}
-
 public class FenceGb6Tests : EngineTest {
   readonly Transform itsBody;
   readonly GameObject itsTrigger;
 
   public FenceGb6Tests() {
-    GameObject myFence = At.Put(itsScene.itsField, "FenceGb6", 10);
-    itsBody = At.Put(At.Put(myFence, "FenceGb6Guide"), "FenceGb6Body").transform;
-    FenceGb6Trigger myTrigger = At.Add<FenceGb6Trigger>(myFence, "FenceGb6Trigger");
+    GameObject myFence = Put(itsScene.itsField, "FenceGb6", 10);
+    itsBody = Put(Put(myFence, "FenceGb6Guide"), "FenceGb6Body").transform;
+    FenceGb6Trigger myTrigger = Add<FenceGb6Trigger>(myFence, "FenceGb6Trigger");
     myTrigger.itsOwner = myFence.AddComponent<FenceGb6Controller>();
     itsTrigger = myTrigger.gameObject;
     Engine.Run(1.5f);
-    At.Walk(itsScene, 8, 0);
+    Stand(8, 0);
   }
   float Y { get { return itsBody.localPosition.y; } }
   void Enter(GameObject theOther) { Engine.Trigger(itsTrigger, "OnTriggerEnter", theOther.GetComponent<Collider>()); }
@@ -45,7 +25,7 @@ public class FenceGb6Tests : EngineTest {
     Assert.Equal(-0.98f, Y, 4);
     Engine.Run(3);
     Assert.Equal(-0.98f, Y, 4);
-    At.Walk(itsScene, 15, 0);
+    Stand(15, 0);
     Assert.True(RunUntil(() => Y > -0.98f, 1.1f));
     Assert.True(Y < -0.9f);
     Assert.True(RunUntil(() => Y == 0, 1.1f));
@@ -53,7 +33,7 @@ public class FenceGb6Tests : EngineTest {
 
   [Fact]
   public void FenceGb6IgnoresOthersAndReentriesAndJumpsUpForAFarPlayer() {
-    GameObject myCrate = At.Put(itsScene.itsField, "Crate");
+    GameObject myCrate = Put(itsScene.itsField, "Crate");
     myCrate.AddComponent<Collider>();
     Enter(myCrate);
     Engine.Run(1);
@@ -64,7 +44,7 @@ public class FenceGb6Tests : EngineTest {
     Engine.Run(0.5f);
     Assert.InRange(Y, -0.8f, -0.7f);
     Engine.Run(1);
-    At.Walk(itsScene, 30, 0);
+    Stand(30, 0);
     Assert.True(RunUntil(() => Y > -0.98f, 1.1f));
     Assert.Equal(0, Y);
   }
@@ -78,23 +58,23 @@ public class TerracePanelTests : EngineTest {
   int itsPattern;
 
   public TerracePanelTests() {
-    GameObject myPanel = At.Put(itsScene.itsField, "TerraceSw", 0, 0, 20);
-    TerraceSwController mySw = At.Add<TerraceSwController>(At.Put(myPanel, "TerraceSwBase"), "TerraceSwButton");
+    GameObject myPanel = Put(itsScene.itsField, "TerraceSw", 0, 0, 20);
+    TerraceSwController mySw = Add<TerraceSwController>(Put(myPanel, "TerraceSwBase"), "TerraceSwButton");
     itsButton = mySw.gameObject;
-    mySw.itsFountainController = At.Put(itsScene.itsField, "Fountain", 0, 0, 30).AddComponent<FountainController>();
+    mySw.itsFountainController = Put(itsScene.itsField, "Fountain", 0, 0, 30).AddComponent<FountainController>();
     for (int i = 0; i < 7; i++) {
-      TerraceSwTrigger myKnob = At.Add<TerraceSwTrigger>(myPanel, "Knob" + i, i * 0.1f, 1.3f);
+      TerraceSwTrigger myKnob = Add<TerraceSwTrigger>(myPanel, "Knob" + i, i * 0.1f, 1.3f);
       myKnob.itsOwner = mySw;
       myKnob.itsIndex = i;
       itsKnobs[i] = myKnob.gameObject;
       mySw.itsKnobTransform[i] = myKnob.transform;
-      mySw.itsFountainController.itsEmitter[i] = itsJets[i] = At.Put(mySw.itsFountainController.gameObject, "Jet" + i).AddComponent<ParticleEmitter>();
+      mySw.itsFountainController.itsEmitter[i] = itsJets[i] = Put(mySw.itsFountainController.gameObject, "Jet" + i).AddComponent<ParticleEmitter>();
     }
-    itsGate = At.Put(itsScene.itsField, "TerraceGate", 0, 0, 25).transform;
-    At.Put(itsGate.gameObject, "TerraceFenceOp");
+    itsGate = Put(itsScene.itsField, "TerraceGate", 0, 0, 25).transform;
+    Put(itsGate.gameObject, "TerraceFenceOp");
     mySw.itsGateController = itsGate.gameObject.AddComponent<TerraceGateController>();
     Engine.Run(1.5f);
-    At.Walk(itsScene, 0, 19);
+    Stand(0, 19);
   }
   bool[] Jets { get { return itsJets.Select(j => j.emit).ToArray(); } }
 
@@ -120,18 +100,18 @@ public class TerracePanelTests : EngineTest {
     }
     Fire(53);
     Assert.True(RunUntil(() => itsGate.localPosition.y == -1000, 1.5f));
-    At.Walk(itsScene, 0, 70);
+    Stand(0, 70);
     Assert.True(RunUntil(() => itsGate.localPosition.y == 0 && itsGate.localEulerAngles.y == 12.5f, 2));
   }
 
   [Fact]
   public void TerracePanelTakesClicksFromNearBehindOnlyAndRestartsTheKeyOnAWrongPattern() {
     foreach (float myZ in new[] { 19.6f, 18.2f }) {
-      At.Walk(itsScene, 0, myZ);
+      Stand(0, myZ);
       Fire(62);
       Assert.DoesNotContain(true, Jets);
     }
-    At.Walk(itsScene, 0, 19);
+    Stand(0, 19);
     foreach (int myPattern in new[] { 62, 38, 7, 112, 53 }) {
       Fire(myPattern);
       Assert.Contains(true, Jets);
@@ -146,8 +126,8 @@ public class GateB2Tests : EngineTest {
   readonly Transform itsFence;
 
   public GateB2Tests() {
-    GameObject myGate = At.Put(itsScene.itsField, "GateB2", 40, 3);
-    itsFence = At.Put(At.Put(myGate, "GateB2Cl"), "GateB2Fence").transform;
+    GameObject myGate = Put(itsScene.itsField, "GateB2", 40, 3);
+    itsFence = Put(Put(myGate, "GateB2Cl"), "GateB2Fence").transform;
     itsGate = myGate.AddComponent<GateB2Controller>();
   }
   float GateY { get { return itsGate.transform.localPosition.y; } }
@@ -169,7 +149,7 @@ public class GateB2Tests : EngineTest {
     Assert.True(RunUntil(() => itsGate.RefPhase() == 0, 1));
     Assert.Equal(0, FenceY);
 
-    GateB2SwInitiator myStates = At.Put(itsScene.itsField, "GateB2Sw").AddComponent<GateB2SwInitiator>();
+    GateB2SwInitiator myStates = Put(itsScene.itsField, "GateB2Sw").AddComponent<GateB2SwInitiator>();
     Engine.Frame();
     int[] myTable = UserPrefsManager.GetIntTable("A100001");
     Assert.Equal(210, myTable.Distinct().Count());
@@ -198,13 +178,13 @@ public class GateB2Tests : EngineTest {
     Assert.Equal(-1000, GateY);
 
     UserPrefsManager.SetIntTable("A100001", new[] { 1111222, 1112222 });
-    At.Put(itsScene.itsField, "GateB2SwA").AddComponent<GateB2SwInitiator>();
+    Put(itsScene.itsField, "GateB2SwA").AddComponent<GateB2SwInitiator>();
     Engine.Frame();
     Assert.Equal(210, UserPrefsManager.GetIntTable("A100001").Length);
     int[] myKept = new int[210];
     myKept[0] = 1111222;
     UserPrefsManager.SetIntTable("A100001", myKept);
-    GateB2SwInitiator myStates = At.Put(itsScene.itsField, "GateB2SwB").AddComponent<GateB2SwInitiator>();
+    GateB2SwInitiator myStates = Put(itsScene.itsField, "GateB2SwB").AddComponent<GateB2SwInitiator>();
     Engine.Frame();
     Assert.Equal(new[] { 1, 1, 1, 1, 2, 2, 2 }, myStates.GetInitialState());
     Assert.Equal(myKept, UserPrefsManager.GetIntTable("A100001"));
@@ -221,10 +201,10 @@ public class GateGb3RingPuzzleTests : EngineTest {
   public GateGb3RingPuzzleTests() { Build(itsScene); }
 
   void Build(ExampleScene theScene) {
-    GameObject myGate = At.Put(theScene.itsField, "GateGb3", -20);
-    itsDoor1 = At.Put(myGate, "GateGb3Door1").transform;
-    itsDoor2 = At.Put(myGate, "GateGb3Door2", 2).transform;
-    GameObject myPanel = At.Put(theScene.itsField, "GateGb3Sw", -10);
+    GameObject myGate = Put(theScene.itsField, "GateGb3", -20);
+    itsDoor1 = Put(myGate, "GateGb3Door1").transform;
+    itsDoor2 = Put(myGate, "GateGb3Door2", 2).transform;
+    GameObject myPanel = Put(theScene.itsField, "GateGb3Sw", -10);
     FieldStatusManager myStatus = myPanel.AddComponent<FieldStatusManager>();
     myStatus.itsEntryKey = 3;
     myStatus.itsInitialTable = new int[3];
@@ -235,15 +215,16 @@ public class GateGb3RingPuzzleTests : EngineTest {
     mySw.itsButtons = new GateGb3SwControllerB[3];
     mySw.itsPointRenderers = itsLamps;
     for (int i = 0; i < 3; i++) {
-      mySw.itsRings[i] = At.Put(myPanel, "Ring" + i, 0, 1 + i).AddComponent<GateGb3SwControllerR>();
+      mySw.itsRings[i] = Put(myPanel, "Ring" + i, 0, 1 + i).AddComponent<GateGb3SwControllerR>();
       mySw.itsRings[i].itsRingIndex = i;
       itsRings[i] = mySw.itsRings[i].transform;
-      itsLamps[i] = At.Put(myPanel, "Lamp" + i, 0, 1 + i, 1).AddComponent<Renderer>();
-      mySw.itsButtons[i] = At.Add<GateGb3SwControllerB>(myPanel, "Button" + i, 1, 1.4f + 0.2f * i);
+      itsLamps[i] = Put(myPanel, "Lamp" + i, 0, 1 + i, 1).AddComponent<Renderer>();
+      mySw.itsButtons[i] = Add<GateGb3SwControllerB>(myPanel, "Button" + i, 1, 1.4f + 0.2f * i);
       mySw.itsButtons[i].itsButtonIndex = i;
       itsButtons[i] = mySw.itsButtons[i].gameObject;
     }
-    At.Walk(theScene, -10, 0);
+    theScene.itsPlayer.transform.position = new Vector3(-10, 0, 0);
+    Engine.Frame();
     Engine.Run(1.5f);
   }
   void AssertRings(params float[] theYaws) {
@@ -265,7 +246,7 @@ public class GateGb3RingPuzzleTests : EngineTest {
     Assert.True(RunUntil(() => itsDoor2.localPosition.y == 0, 1.1f));
     Assert.Equal(0, itsDoor1.localPosition.y);
     AssertRings(0, 306, 270);
-    At.Tell(itsScene, "RecordStatus");
+    Tell("RecordStatus");
     Engine.Reset();
     Build(ExampleScene.Build());
     AssertRings(0, 306, 270);
@@ -275,11 +256,11 @@ public class GateGb3RingPuzzleTests : EngineTest {
 
   [Fact]
   public void GateGb3RefusesPressesFromThePlusXSideOrWhileTurningAndOpensDoor1AtHalfTurn() {
-    At.Walk(itsScene, -8, 0);
+    Stand(-8, 0);
     Engine.Mouse(itsButtons[1], "OnMouseDown");
     Engine.Run(1.5f);
     AssertRings(270, 270, 270);
-    At.Walk(itsScene, -10, 0);
+    Stand(-10, 0);
     Engine.Mouse(itsButtons[0], "OnMouseDown");
     Engine.Run(0.5f);
     Engine.Mouse(itsButtons[2], "OnMouseDown");
@@ -312,7 +293,7 @@ public class GateGb6Tests : EngineTest {
     Engine.Mouse(itsScene.itsSwitch, "OnMouseDown");
     Engine.Run(0.4f);
     AssertLocked(itsScene, false);
-    At.Tell(itsScene, "RecordStatus");
+    Tell("RecordStatus");
     Assert.Equal("0,2", PlayerPrefs.GetString("B000001", ""));
     Engine.Reset();
     ExampleScene myScene = ExampleScene.Build();
@@ -323,17 +304,17 @@ public class GateGb6Tests : EngineTest {
 
   [Fact]
   public void GateGb6TakesNearClicksRelocksAndOpensALockedDoorTillTheToucherIsFiveAway() {
-    At.Walk(itsScene, 0, -2);
+    Stand(0, -2);
     Engine.Mouse(itsScene.itsSwitch, "OnMouseDown");
     Engine.Run(0.4f);
     AssertLocked(itsScene, true);
-    At.Walk(itsScene, 0, 0);
+    Stand(0, 0);
     Engine.Mouse(itsScene.itsSwitch, "OnMouseDown");
     Engine.Run(0.4f);
     Engine.Mouse(itsScene.itsSwitch, "OnMouseDown");
     Engine.Run(0.4f);
     AssertLocked(itsScene, true);
-    At.Tell(itsScene, "RecordStatus");
+    Tell("RecordStatus");
     Assert.Equal("0,0", PlayerPrefs.GetString("B000001", ""));
 
     Transform myHalf = itsScene.itsDoor.transform.Find("GateGb6CloseR");
@@ -343,7 +324,7 @@ public class GateGb6Tests : EngineTest {
     Engine.Run(3);
     Assert.False(myHalf.renderer.enabled);
     Assert.False(itsScene.itsDoor.GetComponent<Collider>().enabled);
-    At.Walk(itsScene, 0, -3);
+    Stand(0, -3);
     Assert.True(RunUntil(() => myHalf.renderer.enabled, 0.3f));
     Assert.True(RunUntil(() => itsScene.itsDoor.GetComponent<Collider>().enabled, 0.6f));
     Assert.Equal(0, myHalf.localPosition.x);

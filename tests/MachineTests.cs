@@ -7,22 +7,22 @@ public class GondolaTests : EngineTest {
   readonly GameObject itsTrigger;
 
   public GondolaTests() {
-    GameObject myCar = At.Put(itsScene.itsField, "Gondola", 30, -14);
+    GameObject myCar = Put(itsScene.itsField, "Gondola", 30, -14);
     GondolaController myGondola = myCar.AddComponent<GondolaController>();
     myGondola.itsPlayerTransform = Player;
-    itsGuide = At.Put(myCar, "GondolaGuide").transform;
-    itsShaft = At.Put(itsGuide.gameObject, "GondolaShaft").transform;
-    GondolaSwController myPanel = At.Put(itsShaft.gameObject, "GondolaSw", 0, 1.6f, 0.2f).AddComponent<GondolaSwController>();
+    itsGuide = Put(myCar, "GondolaGuide").transform;
+    itsShaft = Put(itsGuide.gameObject, "GondolaShaft").transform;
+    GondolaSwController myPanel = Put(itsShaft.gameObject, "GondolaSw", 0, 1.6f, 0.2f).AddComponent<GondolaSwController>();
     myPanel.itsGondola = myGondola;
     myPanel.itsButtons = new GondolaSwButtonController[3];
     for (int i = 0; i < 3; i++) {
-      myPanel.itsButtons[i] = At.Add<GondolaSwButtonController>(myPanel.gameObject, "GondolaSwButton" + i, 0.1f * i);
+      myPanel.itsButtons[i] = Add<GondolaSwButtonController>(myPanel.gameObject, "GondolaSwButton" + i, 0.1f * i);
       itsButtons[i] = myPanel.itsButtons[i].gameObject;
     }
-    GondolaTrigger myTrigger = At.Add<GondolaTrigger>(itsScene.itsField, "GondolaTrigger", 30, 0, 5);
+    GondolaTrigger myTrigger = Add<GondolaTrigger>(itsScene.itsField, "GondolaTrigger", 30, 0, 5);
     myTrigger.itsGondola = myGondola;
     itsTrigger = myTrigger.gameObject;
-    At.Walk(itsScene, 30, 0);
+    Stand(30, 0);
     Engine.Run(1.5f);
   }
   Transform Player { get { return itsScene.itsPlayer.transform; } }
@@ -47,17 +47,17 @@ public class GondolaTests : EngineTest {
 
   [Fact]
   public void GondolaRefusesFarPressesPressesDuringAMoveAndDisarmedTriggersAndGoesQuicklyWhenTriggered() {
-    At.Walk(itsScene, 30, 1);
+    Stand(30, 1);
     Engine.Mouse(itsButtons[2], "OnMouseDown");
-    At.Tell(itsScene, "FieldDeadend");
+    Tell("FieldDeadend");
     Enter();
     Engine.Run(1);
     Assert.Equal(0, Pressed(2));
     Assert.Equal(14, itsGuide.localPosition.y);
-    At.Tell(itsScene, "PlayerMoved");
+    Tell("PlayerMoved");
     Enter();
     Assert.Equal(0.03f, Pressed(0), 4);
-    At.Walk(itsScene, 30, 0);
+    Stand(30, 0);
     Engine.Mouse(itsButtons[2], "OnMouseDown");
     Assert.True(RunUntil(() => itsGuide.localPosition.y == 0, 2.9f));
     Assert.Null(Player.parent);
@@ -79,32 +79,33 @@ public class LighthouseAndPointerTests : EngineTest {
 
   void Build(ExampleScene theScene) {
     GameObject myField = theScene.itsField;
-    itsKnob = At.Put(At.Put(myField, "PointerSwBase", 60, 1.6f, 51), "PointerSw");
+    itsKnob = Put(Put(myField, "PointerSwBase", 60, 1.6f, 51), "PointerSw");
     itsKnob.AddComponent<Collider>();
-    GameObject myPointer = At.Put(myField, "Pointer", 60, 0, 55);
+    GameObject myPointer = Put(myField, "Pointer", 60, 0, 55);
     itsPointer = myPointer.transform;
     Saved(myPointer, 21, theStartYaw, 0);
     PointerController myAim = myPointer.AddComponent<PointerController>();
     myAim.itsSwitch = itsKnob.AddComponent<PointerSwController>();
-    myAim.itsRingRenderer = itsRing = At.Put(myPointer, "PointerRing").AddComponent<Renderer>();
+    myAim.itsRingRenderer = itsRing = Put(myPointer, "PointerRing").AddComponent<Renderer>();
     myAim.itsAltMaterial = itsAimLook;
 
-    GameObject myHouse = At.Put(myField, "Lighthouse", 60, 0, 200);
-    itsBeam = At.Put(myHouse, "LighthouseBeam", 0, 30).transform;
-    At.Put(itsBeam.gameObject, "LighthouseSpotlight").AddComponent<Light>().enabled = false;
-    At.Put(itsBeam.gameObject, "LighthouseBeam0").AddComponent<LineRenderer>().enabled = false;
-    GameObject myFlare = At.Put(itsBeam.gameObject, "LighthouseFlareLink");
+    GameObject myHouse = Put(myField, "Lighthouse", 60, 0, 200);
+    itsBeam = Put(myHouse, "LighthouseBeam", 0, 30).transform;
+    Put(itsBeam.gameObject, "LighthouseSpotlight").AddComponent<Light>().enabled = false;
+    Put(itsBeam.gameObject, "LighthouseBeam0").AddComponent<LineRenderer>().enabled = false;
+    GameObject myFlare = Put(itsBeam.gameObject, "LighthouseFlareLink");
     myFlare.AddComponent<LighthouseFlareController>();
-    At.Put(myFlare, "LighthouseFlare").AddComponent<Renderer>().enabled = false;
+    Put(myFlare, "LighthouseFlare").AddComponent<Renderer>().enabled = false;
     LighthouseController myLight = myHouse.AddComponent<LighthouseController>();
     myLight.itsPointerController = myAim;
 
-    itsSwitch = At.Put(myField, "LighthouseSw", 60, 1.6f, 51.5f);
+    itsSwitch = Put(myField, "LighthouseSw", 60, 1.6f, 51.5f);
     itsSwitch.AddComponent<Collider>();
     itsSwitch.AddComponent<Renderer>();
     Saved(itsSwitch, 22, 180);
     itsSwitch.AddComponent<LighthouseSwController>().itsLighthouseController = myLight;
-    At.Walk(theScene, 60, 50);
+    theScene.itsPlayer.transform.position = new Vector3(60, 0, 50);
+    Engine.Frame();
     Engine.Run(1);
   }
   static void Saved(GameObject theObject, int theKey, params int[] theInitial) {
@@ -137,7 +138,7 @@ public class LighthouseAndPointerTests : EngineTest {
     Assert.Equal(0, itsSwitch.transform.localEulerAngles.z);
     Engine.Run(6);
     Assert.InRange(itsBeam.localEulerAngles.y, 50.6f, 50.76f);
-    At.Tell(itsScene, "RecordStatus");
+    Tell("RecordStatus");
     Engine.Reset();
     Build(ExampleScene.Build());
     Assert.Same(itsAimLook, itsRing.material);
@@ -159,20 +160,20 @@ public class LighthouseAndPointerTests : EngineTest {
     Engine.Frame();
     Assert.False(Lit);
     Assert.False(itsBeam.Find("LighthouseSpotlight").GetComponent<Light>().enabled);
-    At.Tell(itsScene, "RecordStatus");
+    Tell("RecordStatus");
     Assert.Equal("0,330", PlayerPrefs.GetString("B000022", ""));
-    At.Walk(itsScene, 60, 30);
+    Stand(60, 30);
     Assert.True(RunUntil(() => !itsSwitch.GetComponent<Collider>().enabled, 10));
   }
 
   [Fact]
   public void PointerTakesClicksFromNearBehindAndAimsOnlyNearZeroForThreeMinutes() {
     foreach (float myZ in new[] { 52f, 48f }) {
-      At.Walk(itsScene, 60, myZ);
+      Stand(60, myZ);
       Spin();
     }
     Assert.Equal(276.3f, itsPointer.localEulerAngles.y, 2);
-    At.Walk(itsScene, 60, 50);
+    Stand(60, 50);
     Spin();
     Assert.Same(itsAimLook, itsRing.material);
     Engine.Run(178.5f);

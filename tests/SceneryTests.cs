@@ -1,16 +1,10 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Puts things under the field root and the player on the floor.</summary>
+/// <summary>Puts things under the field root, and tells how they stand to the viewer.</summary>
 public abstract class FieldSceneryTest : EngineTest {
   protected GameObject Put(string theName, float x, float y, float z) {
-    return ExampleScene.Child(itsScene.itsField, theName, new Vector3(x, y, z));
-  }
-  /// <summary>Places the player on a floor there; the camera takes the view in the frame run.</summary>
-  protected void Stand(float x, float z, float y = 0) {
-    Engine.floorHeight = y;
-    itsScene.itsPlayer.transform.position = new Vector3(x, y, z);
-    Engine.Frame();
+    return Put(itsScene.itsField, theName, x, y, z);
   }
   protected static float Y(Component c) { return c.transform.localPosition.y; }
   /// <summary>The flat angle between its forward and the way from the viewer to it.</summary>
