@@ -128,7 +128,7 @@ namespace UnityEngine {
   }
 
   public class MonoBehaviour : Behaviour {
-    static readonly Dictionary<string, MethodInfo> itsMethods = new Dictionary<string, MethodInfo>();
+    static readonly Dictionary<(Type, string, Type), MethodInfo> itsMethods = new Dictionary<(Type, string, Type), MethodInfo>();
     public bool useGUILayout = true;
     internal bool itsAwoken;
     internal bool itsStarted;
@@ -158,7 +158,7 @@ namespace UnityEngine {
     }
 
     internal MethodInfo Method(string theName, object theValue) {
-      string myKey = GetType().FullName + "." + theName + (theValue == null ? "" : "/" + theValue.GetType().FullName);
+      (Type, string, Type) myKey = (GetType(), theName, theValue == null ? null : theValue.GetType());
       MethodInfo myMethod;
       if (!itsMethods.TryGetValue(myKey, out myMethod)) {
         for (Type myType = GetType(); myMethod == null && myType != typeof(MonoBehaviour); myType = myType.BaseType)
