@@ -92,18 +92,24 @@ namespace UnityEngine {
     /// that returns IEnumerator starts as a coroutine. A missing required receiver is reported.
     /// </summary>
     public void SendMessage(string methodName, object value, SendMessageOptions options) {
+      if (!Receive(methodName, value, false) && options == SendMessageOptions.RequireReceiver)
+        Console.Error.WriteLine("SendMessage " + methodName + " has no receiver! (" + name + ")");
+    }
+    public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
+    /// <summary>The same on this object and every one below it; a missing receiver is reported once, for the whole hierarchy.</summary>
+    public void BroadcastMessage(string methodName, object value, SendMessageOptions options) {
+      if (!Receive(methodName, value, true) && options == SendMessageOptions.RequireReceiver)
+        Console.Error.WriteLine("BroadcastMessage " + methodName + " has no receiver!");
+    }
+    /// <summary>Hands the message to this object's behaviours, and with theChildren to all below it; true when one received it.</summary>
+    bool Receive(string methodName, object value, bool theChildren) {
       bool myFound = false;
       foreach (Component myComponent in itsComponents.ToArray()) {
         MonoBehaviour myBehaviour = myComponent as MonoBehaviour;
         if (myBehaviour != null) myFound |= myBehaviour.Receive(methodName, value);
       }
-      if (!myFound && options == SendMessageOptions.RequireReceiver)
-        Console.Error.WriteLine("SendMessage " + methodName + " has no receiver! (" + name + ")");
-    }
-    public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-    public void BroadcastMessage(string methodName, object value, SendMessageOptions options) {
-      SendMessage(methodName, value, options);
-      foreach (Transform myChild in transform.itsChildren.ToArray()) myChild.gameObject.BroadcastMessage(methodName, value, options);
+      if (theChildren) foreach (Transform myChild in transform.itsChildren.ToArray()) myFound |= myChild.gameObject.Receive(methodName, value, true);
+      return myFound;
     }
   }
 
@@ -216,7 +222,7 @@ namespace UnityEngine {
   /// Position, rotation and scale under a parent. Euler angles read back in [0, 360); those set
   /// directly are read back as set.
   /// </summary>
-  public sealed class Transform : Component {
+  public sealed class Transform : Component, IEnumerable {
     Vector3 itsLocalPosition;
     Quaternion itsLocalRotation = Quaternion.identity;
     Vector3 itsLocalEuler;
@@ -265,6 +271,8 @@ namespace UnityEngine {
       }
     }
     public Transform root { get { return itsParent == null ? this : itsParent.root; } }
+    /// <summary>The children, in the order they were added.</summary>
+    public IEnumerator GetEnumerator() { return itsChildren.ToArray().GetEnumerator(); }
     public Transform Find(string name) {
       foreach (Transform myChild in itsChildren) if (myChild.name == name) return myChild;
       return null;
