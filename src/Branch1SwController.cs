@@ -51,11 +51,11 @@ public class Branch1SwController : MonoBehaviour {
     }
   }
   /// <summary>
-  /// A warp cancels a press in progress. The coroutine is not stopped, so a pending ButtonHold
-  /// still runs.
+  /// A warp cancels a press in progress.
   /// </summary>
   public void PlayerMoved() {
     if (0 < itsPhase) {
+      StopAllCoroutines();
       itsButtonPosition = 0;
       Vector3 myPosition = itsTransform.localPosition;
       myPosition.z = 0;

@@ -414,6 +414,7 @@ public class CameraViewController : MonoBehaviour
     public virtual void ChangeGuiMatrix(Matrix4x4 theGuiMatrix)
     {
         itsGuiMatrix = theGuiMatrix;
+        itsGuiMatrix4 = ScreenManager.GetGuiMatrix(Vector2.zero, 0.25F, 0);
     }
     
     public virtual void Main()

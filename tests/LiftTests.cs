@@ -134,7 +134,7 @@ public class DomeLiftTests : PlayerMoverTest {
   }
 
   [Fact]
-  public void FieldDeadendStopsTheRideAndTheLiftResetsTwoAway() {
+  public void FieldDeadendStopsTheRideTheLiftResetsTwoAwayAndAWarpCancelsAPress() {
     Engine.Run(1.5f);
     Engine.Mouse(itsButton, "OnMouseDown");
     Engine.Run(1.5f);
@@ -146,6 +146,15 @@ public class DomeLiftTests : PlayerMoverTest {
     itsPlayer.position = new Vector3(3, 0, 0);
     Engine.Run(0.1f);
     Assert.Equal(-4.1, itsLift.localPosition.y, 3);
+    itsPlayer.position = Vector3.zero;
+    Engine.Frame();
+    Engine.Mouse(itsButton, "OnMouseDown");
+    Engine.Run(0.2f);
+    Assert.Equal(0.025, itsButton.transform.localPosition.z, 3);
+    RespawnController.TeleportPlayer(1);
+    Engine.Run(4);
+    Assert.Equal(-4.1, itsLift.localPosition.y, 3);
+    Assert.Equal(20, itsPlayer.position.x);
   }
 
   [Fact]

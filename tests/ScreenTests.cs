@@ -224,7 +224,9 @@ public class ScreenFittingTests : SceneTest {
     Engine.SetScreen(1920, 1200);
     Engine.Frame();
     Near(new Rect(500, 1026, 920, 112), Drawn("Hello").screenRect);
-    Near(new Rect(1664, 1008, 192, 128), Drawn(itsScene.itsCamera.GetComponent<CameraViewController>().itsCompassBasePicture).screenRect);
+    CameraViewController myView = itsScene.itsCamera.GetComponent<CameraViewController>();
+    Near(new Rect(1664, 1008, 192, 128), Drawn(myView.itsCompassBasePicture).screenRect);
+    Near(new Rect(1668, 1097.66f, 24, 12), Drawn(myView.itsCompassAltitudePicture).screenRect);
     Near(new Rect(1810, 0, 110, 38), Drawn("").screenRect);
   }
 }
