@@ -4,8 +4,9 @@ using UnityEngine;
 
 /// <summary>
 /// Plays the example scene from typed commands, one a line: forward V, turn V, break, void,
-/// shift on|off, click X Y (a screen point), click NAME (an object), wait SECONDS, quit. After each
-/// command it prints the player's position and what the GUI drew in the last frame.
+/// shift on|off, click X Y (a screen point), click NAME (an object), touch NAME (the player enters
+/// its trigger), show NAME (prints the object and all below it), wait SECONDS, quit. After each
+/// command but show it prints the player's position and what the GUI drew in the last frame.
 /// </summary>
 public static class Example {
   public static void Main() {
@@ -17,6 +18,7 @@ public static class Example {
       string[] myWords = myLine.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
       if (myWords.Length == 0) continue;
       string myArgument = myWords.Length > 1 ? myWords[1] : "";
+      GameObject myObject = GameObject.Find(myArgument);
       float myWait = 0.2f;
       switch (myWords[0]) {
       case "forward": Engine.SetAxis("Forward", Number(myArgument)); break;
@@ -29,9 +31,17 @@ public static class Example {
         float myX, myY;
         if (myPoint.Length == 2 && float.TryParse(myPoint[0], NumberStyles.Float, CultureInfo.InvariantCulture, out myX)
             && float.TryParse(myPoint[1], NumberStyles.Float, CultureInfo.InvariantCulture, out myY)) Engine.Click(myX, myY);
-        else if (GameObject.Find(myArgument)) Engine.Mouse(GameObject.Find(myArgument), "OnMouseDown");
+        else if (myObject) Engine.Mouse(myObject, "OnMouseDown");
         else Console.WriteLine("no object " + myArgument);
         break;
+      case "touch":
+        if (myObject) Engine.Trigger(myObject, "OnTriggerEnter", myScene.itsPlayer.GetComponent<Collider>());
+        else Console.WriteLine("no object " + myArgument);
+        break;
+      case "show":
+        if (myObject) Show(myObject.transform, "  ");
+        else Console.WriteLine("no object " + myArgument);
+        continue;
       case "wait": myWait = Number(myArgument); break;
       case "quit": return;
       default: Console.WriteLine("unknown command " + myWords[0]); continue;
@@ -43,6 +53,19 @@ public static class Example {
   static float Number(string theText) {
     float myValue;
     return float.TryParse(theText, NumberStyles.Float, CultureInfo.InvariantCulture, out myValue) ? myValue : 0;
+  }
+
+  /// <summary>
+  /// What a screen would show of the object and all below it, a line each: where it is, how it is
+  /// turned, and whether it is drawn and solid.
+  /// </summary>
+  static void Show(Transform theObject, string theIndent) {
+    Renderer myRenderer = theObject.renderer;
+    Collider myCollider = theObject.collider;
+    Console.WriteLine(theIndent + theObject.name + " " + theObject.position + " euler " + theObject.localEulerAngles
+      + (myRenderer ? " renderer " + (myRenderer.enabled ? "on" : "off") : "")
+      + (myCollider ? " collider " + (myCollider.enabled ? "on" : "off") : ""));
+    foreach (Transform myChild in theObject) Show(myChild, theIndent + "  ");
   }
 
   /// <summary>Runs frames for that many seconds, or until the game asks to quit, then prints what is seen.</summary>

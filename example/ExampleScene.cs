@@ -84,7 +84,9 @@ public class ExampleScene {
     myScene.itsDoor.AddComponent<GateGb6Controller>();
     Child(myScene.itsDoor, "GateGb6CloseR", Vector3.zero).AddComponent<Renderer>();
     Child(myScene.itsDoor, "GateGb6CloseL", Vector3.zero).AddComponent<Renderer>();
-    Child(myScene.itsDoor, "TriggerSphere", Vector3.zero).AddComponent<Collider>();
+    GameObject myTrigger = Child(myScene.itsDoor, "TriggerSphere", Vector3.zero);
+    myTrigger.AddComponent<Collider>();
+    myTrigger.AddComponent<GateGb6Trigger>().itsOwner = myScene.itsDoor.GetComponent<GateGb6Controller>();
     // The switch moves along its local y when pressed, so it stands on a base.
     myScene.itsSwitch = Child(Child(myScene.itsField, "GateGb6SwBase", new Vector3(0, 1.2f, 1)), "GateGb6Sw", Vector3.zero);
     myScene.itsSwitch.AddComponent<Collider>();

@@ -288,8 +288,24 @@ public class GateGb6Tests : EngineTest {
     Assert.Equal(theLocked, myDoor.Find("TriggerSphere").collider.enabled);
   }
 
+  void Touch(GameObject theOther) {
+    Engine.Trigger(itsScene.itsDoor.transform.Find("TriggerSphere").gameObject, "OnTriggerEnter", theOther.GetComponent<Collider>());
+  }
+
   [Fact]
   public void GateGb6() {
+    Transform myHalf = itsScene.itsDoor.transform.Find("GateGb6CloseR");
+    Touch(itsScene.itsPlayer);
+    Engine.Run(0.3f);
+    Assert.InRange(myHalf.localPosition.x, 0.3f, 0.5f);
+    Engine.Run(3);
+    Assert.False(myHalf.renderer.enabled);
+    Assert.False(itsScene.itsDoor.GetComponent<Collider>().enabled);
+    Stand(0, -3);
+    Assert.True(RunUntil(() => myHalf.renderer.enabled, 0.3f));
+    Assert.True(RunUntil(() => itsScene.itsDoor.GetComponent<Collider>().enabled, 0.6f));
+    Assert.Equal(0, myHalf.localPosition.x);
+    Stand(0, 0);
     Engine.Mouse(itsScene.itsSwitch, "OnMouseDown");
     Engine.Run(0.4f);
     AssertLocked(itsScene, false);
@@ -303,7 +319,7 @@ public class GateGb6Tests : EngineTest {
   }
 
   [Fact]
-  public void GateGb6TakesNearClicksRelocksAndOpensALockedDoorTillTheToucherIsFiveAway() {
+  public void GateGb6TakesNearClicksRelocksAndOpensOnlyForThePlayer() {
     Stand(0, -2);
     Engine.Mouse(itsScene.itsSwitch, "OnMouseDown");
     Engine.Run(0.4f);
@@ -317,16 +333,10 @@ public class GateGb6Tests : EngineTest {
     Tell("RecordStatus");
     Assert.Equal("0,0", PlayerPrefs.GetString("B000001", ""));
 
-    Transform myHalf = itsScene.itsDoor.transform.Find("GateGb6CloseR");
-    itsScene.itsDoor.GetComponent<GateGb6Controller>().TriggerAction(itsScene.itsPlayer.transform);
+    GameObject myCrate = Put(itsScene.itsField, "Crate");
+    myCrate.AddComponent<Collider>();
+    Touch(myCrate);
     Engine.Run(0.3f);
-    Assert.InRange(myHalf.localPosition.x, 0.3f, 0.5f);
-    Engine.Run(3);
-    Assert.False(myHalf.renderer.enabled);
-    Assert.False(itsScene.itsDoor.GetComponent<Collider>().enabled);
-    Stand(0, -3);
-    Assert.True(RunUntil(() => myHalf.renderer.enabled, 0.3f));
-    Assert.True(RunUntil(() => itsScene.itsDoor.GetComponent<Collider>().enabled, 0.6f));
-    Assert.Equal(0, myHalf.localPosition.x);
+    Assert.Equal(0, itsScene.itsDoor.transform.Find("GateGb6CloseR").localPosition.x);
   }
 }
