@@ -394,7 +394,7 @@ public class CameraViewController : MonoBehaviour
             if(itsFogClearMode)
             {
                 itsFogClearMode = false;
-                RenderSettings.fogDensity = itsFogDensityN;
+                RenderSettings.fogDensity = (itsUndergroundMode == 3) ? itsFogDensityUG : ((itsWaterMode == 3) ? itsFogDensityUW : itsFogDensityN);
             }
         }
     }

@@ -54,11 +54,11 @@ public class ChandelierShadowMotor : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Starts a second monitor loop alongside any that is already running; StopAllCoroutines is not
-	/// called here.
+	/// Restarts the monitor loop, so only one runs.
 	/// </summary>
 	public IEnumerator FieldDeadend() {
 		yield return new WaitForSeconds(0.5f);
+		StopAllCoroutines();
 		StartCoroutine(TargetMonitorSequence());
 	}
 }

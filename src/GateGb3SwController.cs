@@ -177,9 +177,9 @@ public class GateGb3SwController : MonoBehaviour
 	
 	public void RevertFieldStatus()
 	{
-		// Stopping by name only affects coroutines started by name, so this does not stop the one
-		// ButtonTest starts.
-		StopCoroutine("RingWaitSequence");
+		// Ends a press in progress, so it cannot overwrite the restored state; its button comes up.
+		StopAllCoroutines();
+		if (0 <= itsActiveButton) itsButtons[itsActiveButton].ReleaseButton();
 		if (itsFieldStatusManager) {
 			itsPointPosition[0] = itsFieldStatusManager.GetData(0);
 			itsPointPosition[1] = itsFieldStatusManager.GetData(1);

@@ -36,7 +36,8 @@ public class GateGb6Controller : MonoBehaviour
 	public void DoorUnlock()
 	{
 		// Unlocked doors stay hidden and non-solid, with the trigger off so touches do not animate
-		// them.
+		// them; an open sequence in progress ends here, so it does not close them again.
+		StopAllCoroutines();
 		itsCollider.enabled			= false;
 		itsDoorR.renderer.enabled	= false;
 		itsDoorL.renderer.enabled	= false;
@@ -66,11 +67,10 @@ public class GateGb6Controller : MonoBehaviour
 	
 	public void TriggerAction(Transform theTarget)
 	{
-		// The trigger is turned back on in the same call, so repeated touches can start
-		// overlapping open sequences.
+		// The trigger stays off until the sequence ends, so repeated touches start no overlapping
+		// open sequences.
 		itsTrigger.enabled = false;
 		StartCoroutine(DoorOpenSequence(theTarget));
-		itsTrigger.enabled = true;
 	}
 	
 	private IEnumerator DoorOpenSequence(Transform theTarget)
@@ -131,5 +131,6 @@ public class GateGb6Controller : MonoBehaviour
 		theWork						= itsDoorL.localPosition;
 		theWork.x					= 0;
 		itsDoorL.localPosition		= theWork;
+		itsTrigger.enabled			= true;
 	}
 }

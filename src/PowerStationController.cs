@@ -108,13 +108,15 @@ public class PowerStationController : MonoBehaviour
     }
   }
   public void GoUp () {
-    // Ignored unless fully lowered, so a call while moving or raised does not restart the climb.
-    if(itsPhase == 0) {
+    // Ignored while rising or raised, so a call does not restart the climb; a pole still lowering
+    // turns back up from where it is.
+    if(itsPhase == 0 || itsPhase == 3) {
       itsPhase = 1;
     }
   }
   public void GoDown () {
-    if(itsPhase == 2) {
+    // A pole still rising turns back down from where it is.
+    if(itsPhase == 1 || itsPhase == 2) {
       // BeamOff
       if(itsBeamStatus) {
         itsBeamController.BeamOff();

@@ -188,9 +188,10 @@ public class PowerStationSwController : MonoBehaviour
         StartCoroutine(ButtonHoldSequenceHalf());
       }
     } else {
-      // A switch still waiting for the player is left as is; any other phase returns to ready and
-      // begins a new attempt.
+      // A switch still waiting for the player is left as is; any other phase stops its sequence,
+      // returns to ready and begins a new attempt.
       if(itsPhase != PHASE_SEQUENCE) {
+        StopAllCoroutines();
         itsBarLevel = 0;
         var _position = (1 * 0.5f);
         var _offset = itsBarMaterial.mainTextureOffset;

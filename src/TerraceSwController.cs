@@ -164,6 +164,7 @@ public class TerraceSwController : MonoBehaviour {
 	}
 	
 	public void PlayerMoved () {
+		StopAllCoroutines();
 		ResetKnobs();
 	}
 	

@@ -113,9 +113,9 @@ public class WarpFieldController : MonoBehaviour {
 		float itsWarpRotate = 0.0f;
 
 		if (0 < itsPhase){
-			// Skipped when the view point is almost on the centre, where the look direction is
-			// undefined.
-			if (itsCameraDistance > 0.01f)
+			// Skipped when the view point is almost above or below the centre, where the look
+			// direction is undefined.
+			if (itsCameraDistanceH > 0.01f)
 				itsTransform.LookAt(itsCameraPointH);	// 画面に背を向けないように回転
 	
 			if (itsCameraDistance < 1.25f){

@@ -119,6 +119,17 @@ public class TerracePanelTests : EngineTest {
     }
     Assert.Equal(0, itsGate.localPosition.y);
   }
+
+  [Fact]
+  public void TerracePanelMoveEndsTheHoldOfThePressBefore() {
+    Fire(62);
+    Engine.Run(1);
+    Tell("PlayerMoved");
+    itsPattern = 0;
+    Fire(38);
+    Engine.Run(7);
+    Assert.Equal(0.01f, itsButton.transform.localPosition.z);
+  }
 }
 
 public class GateB2Tests : EngineTest {
@@ -275,6 +286,27 @@ public class GateGb3RingPuzzleTests : EngineTest {
     Assert.Equal(-1, itsDoor1.localPosition.y);
     Assert.Equal(0, itsDoor2.localPosition.y);
   }
+
+  [Fact]
+  public void GateGb3RevertEndsAPressInProgressAndLetsItsButtonUp() {
+    Engine.Mouse(itsButtons[0], "OnMouseDown");
+    Engine.Run(0.3f);
+    RespawnController.EnterPlayer();
+    Engine.Mouse(itsButtons[2], "OnMouseDown");
+    Engine.Run(2.5f);
+    AssertRings(270, 306, 330);
+    Assert.Equal(0, itsButtons[0].transform.localPosition.z);
+    // Reverted while the press winds down, its end must not free the panel for a third press.
+    Engine.Mouse(itsButtons[0], "OnMouseDown");
+    Engine.Run(1.2f);
+    Assert.True(RunUntil(() => itsButtons[0].transform.localPosition.z == 0, 0.3f));
+    RespawnController.EnterPlayer();
+    Engine.Mouse(itsButtons[2], "OnMouseDown");
+    Engine.Run(0.15f);
+    Engine.Mouse(itsButtons[1], "OnMouseDown");
+    Engine.Run(2);
+    AssertRings(270, 306, 330);
+  }
 }
 
 public class GateGb6Tests : EngineTest {
@@ -338,5 +370,14 @@ public class GateGb6Tests : EngineTest {
     Touch(myCrate);
     Engine.Run(0.3f);
     Assert.Equal(0, itsScene.itsDoor.transform.Find("GateGb6CloseR").localPosition.x);
+
+    // Unlocked while open for the player, the door stays open once they leave.
+    Touch(itsScene.itsPlayer);
+    Engine.Run(1);
+    Engine.Mouse(itsScene.itsSwitch, "OnMouseDown");
+    Engine.Run(0.4f);
+    Stand(0, -10);
+    Engine.Run(1);
+    AssertLocked(itsScene, false);
   }
 }

@@ -128,6 +128,31 @@ public class PowerStationTests : EngineTest {
   }
 
   [Fact]
+  public void PowerStationPoleTurnsBackWhenTheSwitchTurnsWhileItMoves() {
+    Engine.Run(1.5f);
+    SwitchOn(0);
+    Engine.Run(1);
+    Press(0);
+    Assert.True(RunUntil(() => Pole == -10, 2));
+    SwitchOn(0);
+    Assert.True(RunUntil(() => Pole == 0, 10.5f));
+    Press(0);
+    Engine.Run(1);
+    SwitchOn(0);
+    Assert.True(RunUntil(() => Pole == 0, 10.5f));
+  }
+
+  [Fact]
+  public void PowerStationRestoredOffWhileCountingLightsOneButtonAtATime() {
+    // The player starts near both panels, so they are counting when the field is restored.
+    Engine.Frame();
+    Assert.False(RunUntil(() => {
+      Press(0);
+      return System.Array.FindAll(itsButtons[0], b => b.transform.localPosition.y > -0.033f).Length > 1;
+    }, 3));
+  }
+
+  [Fact]
   public void PowerStationRestoresATerminalWithoutItsHostDown() {
     Engine.Run(1.5f);
     SwitchOn(1);

@@ -75,6 +75,20 @@ public class CameraViewTests : SceneTest {
   }
 
   [Fact]
+  public void FogClearEndsOnTheSettledFogUnderWaterAndUnderground() {
+    Engine.Run(1.5f);
+    PutCamera(0, -0.4f);
+    itsScene.itsCamera.SendMessage("FogClear", true);
+    itsScene.itsCamera.SendMessage("FogClear", false);
+    Assert.Equal(0.015f, RenderSettings.fogDensity);
+    PutCamera(5000, 1.6f);
+    Engine.Run(1);
+    itsScene.itsCamera.SendMessage("FogClear", true);
+    CameraViewController.CameraMoved();
+    Assert.Equal(0.025f, RenderSettings.fogDensity);
+  }
+
+  [Fact]
   public void CompassAndAltitudeOnlyWhileTheViewIsOn() {
     Engine.Run(0.04f);
     Assert.Null(Drawn(View.itsCompassBasePicture));

@@ -154,11 +154,6 @@ namespace UnityEngine {
       myRoutine.Resume();
       return myRoutine;
     }
-    /// <summary>
-    /// Stops only coroutines started by that method name; the stand-in starts none by name, so a
-    /// coroutine started from an IEnumerator runs on.
-    /// </summary>
-    public void StopCoroutine(string methodName) {}
     public void StopAllCoroutines() {
       foreach (Coroutine myRoutine in Engine.itsRoutines) if (myRoutine.itsOwner == this) myRoutine.itsDone = true;
     }
